@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SetSortingLayer : MonoBehaviour {
+
+	public int sortingLayerID;
+    public string sortingLayerName = "default";
+    
+    void Update () {
+		GetComponent<Renderer>().sortingLayerName = sortingLayerName;
+		GetComponent<Renderer>().sortingLayerID = sortingLayerID;
+	}
+}
