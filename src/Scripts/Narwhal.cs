@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
+public enum AnimChangePriority { GEM, LONG_BOUNCE, REGULAR_BOUNCE, DONUT_PICKUP }
 public class Narwhal : MonoBehaviour {
 
 	// tunable params

@@ -11,7 +11,7 @@ public class Item : MonoBehaviour {
 	// These items set existing bounce options and also make an object reusable
 	// They should be set in the inspector, and you can tweak them as necessary.
 
-	public enum BounceType {Normal = 0, High = 1, Long = 2, Small = 3, Wearable = 4, Electrocute = 5, Rocket = 6, Submarine = 7, Motorcycle = 8, EatDonut = 9, Parachute = 10, Broom = 11, Sleigh = 12}
+	public enum BounceType {Normal = 0, High = 1, Long = 2, Small = 3, Wearable = 4, Electrocute = 5, Rocket = 6, Submarine = 7, Motorcycle = 8, EatDonut = 9, Parachute = 10, Broom = 11, Sleigh = 12, Bouncer = 13, Donut = 14, SleighSled = 15}
 	public bool bounces;
 	public Vector3 bounceAmt;
 	public bool overridesVelocity;

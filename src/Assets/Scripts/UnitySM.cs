@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public delegate void USMStateFunc();
+public delegate bool USMLinkFunc();
 
 public class USMState
 {
