@@ -68,10 +68,10 @@ public class LevelGen : MonoBehaviour {
             mPrepZoneItems = true;
         }
 
+        GOManager.InitializeBuoys();
         PrepBuoys();
         mTargetZone = 1;
 
-        GOManager.InitializeBuoys();
 
         SetNarwhal();
     }
@@ -433,7 +433,7 @@ public class LevelGen : MonoBehaviour {
             SetNarwhal();
             return;
         }
-		for (int i = potentialItems.Count - 1; i > 0; i--) {
+		for (int i = potentialItems.Count - 1; i >= 0; i--) {
 			ZoneItem zi = potentialItems[i];
 
             //Check to see if we need to destroy any of these that are in memory
