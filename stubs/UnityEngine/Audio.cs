@@ -4,13 +4,23 @@ using System;
 namespace UnityEngine {
 	public class AudioClip : Object { }
 
-	// Records "sound <clip> on <object>" (Play, PlayOneShot) and "music stop <object>" (Stop of a playing source);
+	// Records "sound <clip> on <object>" (Play, PlayOneShot), "music stop <object>" (Stop of a playing source) and
+	// "mute <object>" / "unmute <object>" (a playing source falls silent or is heard again);
 	// a muted, disabled or inactive source is silent and records nothing.
 	public class AudioSource : Behaviour {
 		[NonSerialized] bool mPlaying;
+		bool mMute;
 
 		public AudioClip clip { get; set; }
-		public bool mute { get; set; }
+		public bool mute {
+			get { return mMute; }
+			set {
+				if (value != mMute && mPlaying && isActiveAndEnabled) {
+					EngineHost.Record((value ? "mute " : "unmute ") + name);
+				}
+				mMute = value;
+			}
+		}
 		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
 		public bool isPlaying { get { return mPlaying; } }
