@@ -218,11 +218,10 @@ public static class Scene {
 		string[] combos = { "DMMT", "RDCD", "TBMW", "TSP", "BMB", "DSPN", "MCB", "ABP", "SBS", "MTS", "DEM", "ST" };
 		States(go, true, combos.Select(c => "combo_" + c).Prepend("comboBanner").Select(s => s + " 2 OnAnimBegin@0 onAnimEnd@2").ToArray());
 		var panel = Add<ComboPanel>(go);
-		var anims = Add<ComboAnims>(go);
+		// the voice lines are ComboPanel's to play; ComboAnims' stay empty so each plays once
+		Add<ComboAnims>(go);
 		foreach (string c in combos) {
-			AudioClip vo = Clip("vo_" + c);
-			typeof(ComboPanel).GetField("vo_" + c).SetValue(panel, vo);
-			typeof(ComboAnims).GetField("vo_" + c).SetValue(anims, vo);
+			typeof(ComboPanel).GetField("vo_" + c).SetValue(panel, Clip("vo_" + c));
 		}
 		panel.text0GameObj = Label("Combo Word 1", go, "", -1000f, -175f, null, 48).gameObject;
 		panel.text1GameObj = Label("Combo Word 2", go, "", -1000f, -175f, null, 48).gameObject;

@@ -22,6 +22,9 @@ public static class Game {
 		sPrefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "narwhal-test-" + Guid.NewGuid().ToString("N") + ".json");
 		EngineHost.PrefsPath = sPrefs;
 		Program.Setup();
+		// the game's statics outlive a scene, as in Unity; each test starts them as a first run would
+		TutorialManager.NukeTutorialData();
+		InputManager.EscapeCaptured();
 		if (load) {
 			EngineHost.LoadScene();
 		}
@@ -34,9 +37,9 @@ public static class Game {
 		}
 	}
 
-	// Starts a run from the Play button and flies past the launch and its intro tutorial.
+	// Starts a run from the Play button (after the first frame) and flies past the launch and its intro tutorial.
 	public static Narwhal Launch() {
-		Play("click Play", "wait 240", "tap", "wait 40");
+		Play("", "click Play", "wait 240", "tap", "wait 40");
 		Narwhal narwhal = Narwhal();
 		Assert.Equal("Fly", narwhal.GetComponent<UnitySM>().GetStateName());
 		return narwhal;
