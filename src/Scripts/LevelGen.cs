@@ -69,9 +69,10 @@ public class LevelGen : MonoBehaviour {
         }
 
         GOManager.InitializeBuoys();
+        GOManager.sleighOnScreen = false;
         PrepBuoys();
         mTargetZone = 1;
-
+        PrepBuoys();
 
         SetNarwhal();
     }

@@ -9,7 +9,7 @@ public class Buoy : MonoBehaviour {
     private List<string> hatWearables;
 
     // Use this for initialization
-    void Start () {
+    void Awake () {
         hatWearables = new List<string>();
         hatWearables.Add("sombrero");
         hatWearables.Add("witchHat");
