@@ -103,7 +103,7 @@ public static class Scene {
 		Add<SkyObj>(SpriteObj("Cloud A", bg, -30f, 20f, "cloud").gameObject);
 		Add<SkyObj>(SpriteObj("Cloud B", bg, 30f, 45f, "cloud").gameObject);
 		Add<LargeSkyObj>(SpriteObj("Moon", bg, 0f, 200f).gameObject).increment = 150f;
-		GameObject ocean = Obj("Ocean", bg, 0f, -30f);
+		GameObject ocean = Obj("Ocean", bg, -40f, -30f);
 		SpriteObj("Ocean Left", ocean, -20f, -30f, "ocean");
 		SpriteObj("Ocean Right", ocean, 20f, -30f, "ocean");
 		Add<CenterSkyObj>(ocean).mIsOcean = true;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Parallax : MonoBehaviour {
     public static Vector3 globalScroll = Vector3.zero;
-    private Vector3 lastScroll = Vector3.zero;
+    private Vector3 lastScroll = globalScroll;
     public Vector3 parallaxSpeeds = new Vector3(1, 1, 1);
 
 	void Update () {

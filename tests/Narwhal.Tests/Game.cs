@@ -16,6 +16,7 @@ public static class Game {
 		EngineHost.Reset();
 		GOManager.ResetManager();
 		PlayerProfile.ResetBuoyIndex();
+		PlayerProfile.GetBuoysWithin(float.MinValue, float.MaxValue).ForEach(PlayerProfile.DestroyBuoy);
 		if (sPrefs != null) {
 			File.Delete(sPrefs);
 		}
