@@ -179,15 +179,15 @@ public class GameRuleTests {
 		GOManager.ReleaseObject(toilet);
 		Game.Play("");
 		Assert.True(toilet == null);
-		// one sleigh on screen at a time (a fresh game has none; Game.Start does not clear the flag)
-		GOManager.sleighOnScreen = false;
+		// one sleigh on screen at a time, until it is released or a new level starts
 		GameObject sleigh = GOManager.GetObj("sleigh");
 		Assert.NotNull(sleigh);
 		Assert.Null(GOManager.GetObj("sleigh"));
 		GOManager.ReleaseObject(sleigh);
-		sleigh = GOManager.GetObj("sleigh");
-		Assert.NotNull(sleigh);
-		GOManager.ReleaseObject(sleigh);
+		Assert.NotNull(GOManager.GetObj("sleigh"));
+		EngineHost.LoadScene();
+		Game.Play("");
+		Assert.NotNull(GOManager.GetObj("sleigh"));
 	}
 
 	[Fact]
@@ -211,14 +211,13 @@ public class GameRuleTests {
 
 	[Fact]
 	public void BuoysPlacedOncePerRun() {
-		// a fresh game has no buoys (the profile keeps them while the process runs)
-		PlayerProfile.ResetBuoyIndex();
-		PlayerProfile.GetBuoysWithin(float.MinValue, float.MaxValue).ForEach(PlayerProfile.DestroyBuoy);
-		PlayerProfile.BuoyData near = PlayerProfile.CreateBuoy(91.25f, "", true, true);
+		Game.Start(false);
+		PlayerProfile.CreateBuoy(91.25f, "", true, true);
 		PlayerProfile.CreateBuoy(131.25f, "", true, true);
 		// the first two zones' buoys, one wearing a hat, stand from the start
-		PlayerProfile.BuoyData first = PlayerProfile.CreateBuoy(20f, "topHat,", true, true), second = PlayerProfile.CreateBuoy(51.25f, "", true, true);
-		Game.Start();
+		PlayerProfile.CreateBuoy(20f, "topHat,", true, true);
+		PlayerProfile.CreateBuoy(51.25f, "", true, true);
+		EngineHost.LoadScene();
 		Game.Play("", "");
 		Assert.True(BuoyAt(20f) && BuoyAt(51.25f));
 		GameObject level = Level().gameObject;
@@ -237,9 +236,6 @@ public class GameRuleTests {
 		level.SendMessage("CheckForZoneChange", 41f);
 		Assert.True(BuoyAt(91.25f));
 		Assert.False(BuoyAt(131.25f));
-		PlayerProfile.DestroyBuoy(near);
-		PlayerProfile.DestroyBuoy(first);
-		PlayerProfile.DestroyBuoy(second);
 	}
 
 	static UnlockManager LoadUnlocks(int currency, string[] unlocked, string[] newUnlocks) {
