@@ -1,4 +1,4 @@
-// The level-object prefabs (LevelObjects/<name>) that LevelGen, GOManager and the collision handlers load:
+// Part of the headless engine host for Narwhal (example/), not part of the game: the level-object prefabs (LevelObjects/<name>) that LevelGen, GOManager and the collision handlers load:
 // every object and combo of levelData and donut1 to donut12, each an Item with a placeholder skeleton on
 // `visual`, its trigger on `subcollider` and its bounds on `overlapbounds`.
 using UnityEngine;
