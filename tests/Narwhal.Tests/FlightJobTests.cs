@@ -5,12 +5,9 @@ using UnityEngine;
 using Xunit;
 
 public class FlightJobTests {
-	static readonly string[] sSeen = { "LaunchEvent", "DonutEvent", "OutOfDonuts", "SugarRush", "StoreBadgeEvent", "ParachuteTutorial", "SnorkelPrep", "Snorkel" };
-
 	// A player who has seen the tutorials (but those named) and holds the clams given, launched from the Play button.
 	static Narwhal Run(int clams = 0, params string[] unseen) {
-		Game.Start(false);
-		PlayerPrefsX.SetStringArray("TutorialFlags", sSeen.Except(unseen).ToArray());
+		Game.StartSeen(unseen);
 		PlayerPrefs.SetInt("Currency", clams);
 		EngineHost.LoadScene();
 		return Game.Launch();

@@ -31,6 +31,15 @@ public static class Game {
 		}
 	}
 
+	static readonly string[] sTutorials = { "LaunchEvent", "DonutEvent", "OutOfDonuts", "SugarRush", "StoreBadgeEvent", "ParachuteTutorial", "SnorkelPrep", "Snorkel" };
+
+	// A returning player: as Start(false), with every tutorial seen but those named; the test may save more, then
+	// loads the scene.
+	public static void StartSeen(params string[] unseen) {
+		Start(false);
+		PlayerPrefsX.SetStringArray("TutorialFlags", sTutorials.Except(unseen).ToArray());
+	}
+
 	// Input lines as the example reads them: tap, key K, click Button, wait n, "" for one frame...
 	public static void Play(params string[] lines) {
 		foreach (string line in lines) {

@@ -10,8 +10,7 @@ using S = UnlockManager.LockedStatus;
 public class GameRuleTests {
 	// In flight with the tutorials done, held high above the level (no gravity) so nothing else touches it.
 	static Narwhal Fly() {
-		Game.Start(false);
-		PlayerPrefsX.SetStringArray("TutorialFlags", new[] { "StoreBadgeEvent", "LaunchEvent", "DonutEvent", "SugarRush", "OutOfDonuts" });
+		Game.StartSeen();
 		EngineHost.LoadScene();
 		Narwhal n = Game.Launch();
 		n.gravity = 0f;

@@ -17,12 +17,6 @@ public class MenuJobTests {
 		return EngineHost.Transcript.Skip(count).ToArray();
 	}
 
-	// A player past every tutorial; the test may save more, then loads the scene.
-	static void Tutored() {
-		Game.Start(false);
-		PlayerPrefsX.SetStringArray("TutorialFlags", new[] { "LaunchEvent", "DonutEvent", "OutOfDonuts", "SugarRush", "ParachuteTutorial", "Snorkel", "StoreBadgeEvent" });
-	}
-
 	static void Fall() {
 		for (int i = 0; i < 200 && !Game.Narwhal().IsFallen(); i++) {
 			Game.Play("wait 10");
@@ -124,7 +118,7 @@ public class MenuJobTests {
 			}
 		}
 
-		Tutored();
+		Game.StartSeen();
 		PlayerPrefs.SetInt("Currency", 24);
 		PlayerPrefsX.SetStringArray("UnlockedItems", new[] { "topHat" });
 		PlayerPrefsX.SetStringArray("NewUnlocks", new[] { "carrot" });
@@ -183,7 +177,7 @@ public class MenuJobTests {
 
 	[Fact]
 	public void Audio() {
-		Tutored();
+		Game.StartSeen();
 		EngineHost.LoadScene();
 		AudioManager audio = Get<AudioManager>("CrossFadeManager");
 		Game.Play("wait 400"); // lightning on the title: no thunder yet
@@ -222,7 +216,7 @@ public class MenuJobTests {
 	[Fact]
 	public void CameraAndBackdrop() {
 		static Transform T(string name) { return GameObject.Find(name).transform; }
-		Tutored();
+		Game.StartSeen();
 		Parallax.globalScroll = new Vector3(50f, 0f, 0f); // what an earlier run leaves
 		EngineHost.LoadScene();
 		Transform cam = Camera.main.transform;
@@ -293,7 +287,7 @@ public class MenuJobTests {
 
 	[Fact]
 	public void Utilities() {
-		Tutored();
+		Game.StartSeen();
 		EngineHost.LoadScene();
 		InputManager.EscapeCaptured();
 		// a second Escape within a quarter second does nothing

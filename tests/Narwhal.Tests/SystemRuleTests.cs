@@ -77,8 +77,7 @@ public class SystemRuleTests {
 
 	[Fact]
 	public void TutorialsOnceAndSaved() {
-		Game.Start(false);
-		PlayerPrefsX.SetStringArray("TutorialFlags", new[] { "StoreBadgeEvent", "LaunchEvent", "DonutEvent" });
+		Game.StartSeen("SugarRush");
 		EngineHost.LoadScene();
 		Game.Play("", "click Play", "wait 240");
 		Assert.NotNull(Game.Find("Tap To Flap"));
