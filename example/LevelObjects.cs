@@ -26,6 +26,11 @@ public static class LevelObjects {
 		Bouncer("chicken", B.Small, 1f, 0.5f);
 		Bouncer("boot", B.Normal, 1f, 1f);
 		Bouncer("burger", B.Small, 1f, 0.5f);
+		Bouncer("ducky", B.Normal, 1f, 1f);
+		Bouncer("corn", B.Small, 1f, 0.5f);
+		Bouncer("teeth", B.Normal, 1f, 1f);
+		Bouncer("sushi", B.Small, 1f, 0.5f);
+		Bouncer("nose", B.High, 1f, 1.6f);
 		Bouncer("hotAirBalloon", B.High, 1f, 1.6f, 4f);
 		Bouncer("ufo", B.High, 1f, 1.6f, 3f);
 		Bouncer("bat", B.Small, 1f, 0.5f);
@@ -73,6 +78,8 @@ public static class LevelObjects {
 		Combo("combo_toiletBurgerMonkeyWig", "toilet", "burger", "monkey", "wig");
 		Combo("combo_monkeyToiletStiletto", "monkey", "toilet", "stiletto");
 		Combo("combo_ufoBatPizza", "ufo", "bat", "pizza");
+		Combo("combo_duckyCornTeeth", "ducky", "corn", "teeth");
+		Combo("combo_sushiPigNose", "sushi", "sushi", "pig", "nose");
 		EngineHost.CreatingAssets = false;
 	}
 

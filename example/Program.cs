@@ -6,7 +6,8 @@
 //   click <button>      that button's ButtonOnClick, as a click would ("Parent/Child" picks among equal names)
 //   unfocus / focus     the application loses / gets the focus
 //   wait <n>            n frames without input; an empty line is one frame
-//   screen              prints what a screen would show now (no frame); a line starting with # is a comment
+//   screen              prints what a screen would show now and the sources playing, with their volume (no frame)
+// A line starting with # is a comment.
 // It prints the transcript (sounds, animations, requests) on stdout as it goes (the log goes to stderr), and stops at the
 // end of input or on Application.Quit.   dotnet run --project example [-- --seed <n>] < example/play.txt
 using System;
@@ -107,5 +108,7 @@ public static class Program {
 		foreach (Text text in shown.Select(o => o.GetComponent<Text>()).Where(t => t != null && t.text != "")) {
 			Console.WriteLine("  text " + text.name + ": " + text.text);
 		}
+		Console.WriteLine("  playing: " + string.Join(", ", EngineHost.SceneObjects.Select(o => o.GetComponent<AudioSource>())
+			.Where(a => a != null && a.isPlaying).Select(a => a.name + " " + a.volume.ToString("F2", CultureInfo.InvariantCulture))));
 	}
 }

@@ -41,16 +41,18 @@ public static class Scene {
 	static AudioManager Audio(AudioSource sfx) {
 		GameObject go = Obj("CrossFadeManager");
 		var a = Add<AudioManager>(go);
-		AudioSource Track(string name, string clip) {
+		AudioSource Track(string name, string clip, float volume = 1f) {
 			var s = Add<AudioSource>(Obj(name, go));
 			s.clip = Clip(clip);
+			s.volume = volume;
 			return s;
 		}
 		a.sfxPlayer = sfx;
-		a.mSkyTrack = Track("SkyMusicPlayer", "music_sky");
-		a.mTwilightTrack = Track("TwlightMusicPlayer", "music_twilight");
-		a.mSpaceTrack = Track("SpaceMusicPlayer", "music_space");
-		a.mUnderWaterTrack = Track("UnderWaterMusicPlayer", "music_underwater");
+		// the zone tracks all play through a run: the sky is heard at the top volume a crossfade gives it, the rest silent
+		a.mSkyTrack = Track("SkyMusicPlayer", "music_sky", 0.65f);
+		a.mTwilightTrack = Track("TwlightMusicPlayer", "music_twilight", 0f);
+		a.mSpaceTrack = Track("SpaceMusicPlayer", "music_space", 0f);
+		a.mUnderWaterTrack = Track("UnderWaterMusicPlayer", "music_underwater", 0f);
 		a.mSugarRushTrack = Track("SugarRushMusicPlayer", "music_sugarRush");
 		a.mLevelEndTrack = Track("LevelEndMusicPlayer", "music_levelEnd");
 		a.mTitleTrack = Track("TitleMusicPlayer", "music_title");

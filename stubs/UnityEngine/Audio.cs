@@ -10,6 +10,7 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		[NonSerialized] bool mPlaying;
 		bool mMute;
+		float mVolume = 1;
 
 		public AudioClip clip { get; set; }
 		public bool mute {
@@ -21,7 +22,10 @@ namespace UnityEngine {
 				mMute = value;
 			}
 		}
-		public float volume { get; set; } = 1;
+		public float volume {
+			get { return mVolume; }
+			set { mVolume = Mathf.Clamp(value, 0f, 1f); }
+		}
 		public float pitch { get; set; } = 1;
 		public bool isPlaying { get { return mPlaying; } }
 

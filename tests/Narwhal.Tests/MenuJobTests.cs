@@ -125,7 +125,7 @@ public class MenuJobTests {
 		EngineHost.LoadScene();
 		Game.Play("wait 100");
 		// the new carrot weighs half more in the sky until it is hit
-		Assert.Equal(38.5f, Get<LevelGen>("Level").levelData["layers"][1]["sumOfWeights"].AsFloat);
+		Assert.Equal(48.5f, Get<LevelGen>("Level").levelData["layers"][1]["sumOfWeights"].AsFloat);
 
 		Narwhal n = Game.Launch();
 		GOManager.GetObj("carrot").transform.position = n.transform.position;

@@ -73,6 +73,14 @@ public class SystemRuleTests {
 		Game.Play("wait 60");
 		Assert.Equal("Double Money Monkey Toilet", Words());
 		Assert.Equal(1, Count("sound vo_DMMT on SFXPlayer"));
+		// a combo the level lays out: its children, in the order the narwhal meets them
+		Transform combo = GOManager.GetPrefab("combo_duckyCornTeeth").transform;
+		for (int i = 0; i < combo.childCount; i++) {
+			panel.RegisterBounce(combo.GetChild(i).name.Replace("item_", ""));
+		}
+		Game.Play("wait 60");
+		Assert.Equal("Rubber Ducky Corn Dentures", Words());
+		Assert.Equal(1, Count("sound vo_RDCD on SFXPlayer"));
 	}
 
 	[Fact]
@@ -110,9 +118,13 @@ public class SystemRuleTests {
 
 	[Fact]
 	public void AudioZonesAndMute() {
-		Game.Start();
-		Game.Play("wait 5");
+		Game.StartSeen();
+		EngineHost.LoadScene();
+		Game.Launch();
 		AudioManager audio = GameObject.Find("CrossFadeManager").GetComponent<AudioManager>();
+		// a run starts with only the sky track heard
+		Assert.Equal(0.65f, audio.mSkyTrack.volume, 0.01f);
+		Assert.All(new[] { audio.mTwilightTrack, audio.mSpaceTrack, audio.mUnderWaterTrack }, t => Assert.Equal(0f, t.volume));
 		audio.SetZone(2);
 		Game.Play("wait 30");
 		Assert.Equal(0.25f, audio.mSkyTrack.volume, 0.01f);
