@@ -144,11 +144,22 @@ public static class LevelObjects {
 		item.hasHitAnim = false;
 	}
 
+	// Each child 6 on from the one before, where the bounce off that one carries the narwhal in the sky (the scene's
+	// flight speed 0.6, gravity 0.01 and drag 0.01 a step), so that a combo met at its first child can be flown.
 	static void Combo(string name, params string[] items) {
-		var item = Prefab(name, items.Length * 6f, 4f);
+		var at = new Vector3[items.Length];
+		for (int i = 1; i < items.Length; i++) {
+			Vector3 bounce = ((GameObject)Resources.Load("LevelObjects/" + items[i - 1])).GetComponent<Item>().bounceAmt * 0.6f;
+			Vector3 v = new Vector3(Mathf.Max(bounce.x, 0.6f), bounce.y, 0f);
+			for (at[i] = at[i - 1]; at[i].x < at[i - 1].x + 6f; at[i] += v) {
+				v = new Vector3(v.x > 0.6f ? v.x * 0.99f : v.x, (v.y - 0.01f) * 0.99f, 0f);
+			}
+		}
+		Vector3 centre = (at[0] + at[items.Length - 1]) / 2f;
+		var item = Prefab(name, at[items.Length - 1].x + 6f, Mathf.Abs(at[items.Length - 1].y) + 4f);
 		item.isComboParent = true;
 		for (int i = 0; i < items.Length; i++) {
-			Child(item.gameObject, "item_" + items[i]).transform.position = new Vector3((i - (items.Length - 1) / 2f) * 6f, i % 2, 0f);
+			Child(item.gameObject, "item_" + items[i]).transform.position = at[i] - centre;
 		}
 	}
 }

@@ -179,10 +179,15 @@ public class FlightJobTests {
 
 	[Fact]
 	public void Combos() {
-		Run();
-		Hit("toilet");
-		Hit("soda");
-		Hit("pig");
+		Narwhal n = Run();
+		// a combo as the level lays it out, met in level flight at its first child: each bounce carries on to the next
+		n.gameObject.SendMessage("OverrideVelocity", Vector3.right);
+		Transform combo = GOManager.GetPrefab("combo_toiletSodaPig").transform;
+		Vector3 offset = n.transform.position + Vector3.right * 4f - combo.Find("item_toilet").position;
+		for (int i = 1; i < combo.childCount; i++) {
+			GOManager.GetObj(combo.GetChild(i).name.Remove(0, 5)).transform.position = combo.GetChild(i).position + offset;
+		}
+		Game.Play("wait 40");
 		Assert.Equal(new[] { "Toilet", "Soda", "Pig" }, new[] { 1, 2, 3 }.Select(i => Game.Text("Combo Word " + i)));
 		Assert.True(Game.Heard("anim ComboPanel combo_TSP"));
 		Game.Play("wait 40");
