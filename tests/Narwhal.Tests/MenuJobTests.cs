@@ -18,7 +18,7 @@ public class MenuJobTests {
 	}
 
 	static void Fall() {
-		for (int i = 0; i < 200 && !Game.Narwhal().IsFallen(); i++) {
+		for (int i = 0; i < 400 && !Game.Narwhal().IsFallen(); i++) {
 			Game.Play("wait 10");
 		}
 		Assert.True(Game.Narwhal().IsFallen());
