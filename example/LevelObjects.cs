@@ -145,14 +145,15 @@ public static class LevelObjects {
 	}
 
 	// Each child 6 on from the one before, where the bounce off that one carries the narwhal in the sky (the scene's
-	// flight speed 0.6, gravity 0.01 and drag 0.01 a step), so that a combo met at its first child can be flown.
+	// flight speed and gravity, the narwhal's drag of 0.01 a step), so that a combo met at its first child can be flown.
 	static void Combo(string name, params string[] items) {
+		const float speed = Scene.FlightSpeed;
 		var at = new Vector3[items.Length];
 		for (int i = 1; i < items.Length; i++) {
-			Vector3 bounce = ((GameObject)Resources.Load("LevelObjects/" + items[i - 1])).GetComponent<Item>().bounceAmt * 0.6f;
-			Vector3 v = new Vector3(Mathf.Max(bounce.x, 0.6f), bounce.y, 0f);
+			Vector3 bounce = ((GameObject)Resources.Load("LevelObjects/" + items[i - 1])).GetComponent<Item>().bounceAmt * speed;
+			Vector3 v = new Vector3(Mathf.Max(bounce.x, speed), bounce.y, 0f);
 			for (at[i] = at[i - 1]; at[i].x < at[i - 1].x + 6f; at[i] += v) {
-				v = new Vector3(v.x > 0.6f ? v.x * 0.99f : v.x, (v.y - 0.01f) * 0.99f, 0f);
+				v = new Vector3(v.x > speed ? v.x * 0.99f : v.x, (v.y + Scene.Gravity) * 0.99f, 0f);
 			}
 		}
 		Vector3 centre = (at[0] + at[items.Length - 1]) / 2f;

@@ -8,6 +8,8 @@ using UnityEngine.UI;
 using static Kit;
 
 public static class Scene {
+	// the narwhal's flight speed and gravity in units per physics step (the example's tuning; combos are laid out by it)
+	public const float FlightSpeed = 0.6f, Gravity = -0.01f;
 	static CopyMachine sCopy;
 	static AudioManager sAudio;
 	static TutorialManager sTutorials;
@@ -333,8 +335,8 @@ public static class Scene {
 		n.mEarthSprite = sEarth;
 		n.mEarthSugarRushSprite = sEarthSugar;
 		// the tuning: speeds and gravity in units per physics step, flaps as multiples of the flight speed
-		n.flightSpeed = 0.6f;
-		n.gravity = -0.01f;
+		n.flightSpeed = FlightSpeed;
+		n.gravity = Gravity;
 		n.negBounceRecovery = 0.02f;
 		n.flap = new Vector3(1f, 1.2f, 0f);
 		n.mUnderwaterXFlap = 1f;

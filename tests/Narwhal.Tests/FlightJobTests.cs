@@ -184,8 +184,8 @@ public class FlightJobTests {
 		n.gameObject.SendMessage("OverrideVelocity", Vector3.right);
 		Transform combo = GOManager.GetPrefab("combo_toiletSodaPig").transform;
 		Vector3 offset = n.transform.position + Vector3.right * 4f - combo.Find("item_toilet").position;
-		for (int i = 1; i < combo.childCount; i++) {
-			GOManager.GetObj(combo.GetChild(i).name.Remove(0, 5)).transform.position = combo.GetChild(i).position + offset;
+		foreach (Transform child in Enumerable.Range(0, combo.childCount).Select(combo.GetChild).Where(c => c.name.StartsWith("item_"))) {
+			GOManager.GetObj(child.name.Remove(0, 5)).transform.position = child.position + offset;
 		}
 		Game.Play("wait 40");
 		Assert.Equal(new[] { "Toilet", "Soda", "Pig" }, new[] { 1, 2, 3 }.Select(i => Game.Text("Combo Word " + i)));

@@ -75,8 +75,8 @@ public class SystemRuleTests {
 		Assert.Equal(1, Count("sound vo_DMMT on SFXPlayer"));
 		// a combo the level lays out: its children, in the order the narwhal meets them
 		Transform combo = GOManager.GetPrefab("combo_duckyCornTeeth").transform;
-		for (int i = 0; i < combo.childCount; i++) {
-			panel.RegisterBounce(combo.GetChild(i).name.Replace("item_", ""));
+		foreach (string child in Enumerable.Range(0, combo.childCount).Select(i => combo.GetChild(i).name).Where(c => c.StartsWith("item_"))) {
+			panel.RegisterBounce(child.Remove(0, 5));
 		}
 		Game.Play("wait 60");
 		Assert.Equal("Rubber Ducky Corn Dentures", Words());
