@@ -88,7 +88,7 @@ public class GOManager {
 		if (!mPrefabs.ContainsKey(name)) {
 			LoadPrefab(name);
 		}
-		if (mPrefabs [name] != null) {
+		if (mPrefabs.ContainsKey(name) && mPrefabs [name] != null) {
 			return mPrefabs [name].bounds;
 		}
 		return new Bounds (Vector3.zero, new Vector3(5,5,0));
@@ -153,12 +153,15 @@ public class GOManager {
 		GameObject obj;
 		if (!mPrefabs.ContainsKey(name)) {
 			GameObject objPrefab = LoadPrefab(name);
-			obj = GameObject.Instantiate(objPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			obj = objPrefab == null ? null : GameObject.Instantiate(objPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 		} else {
 			obj = GameObject.Instantiate(mPrefabs[name].obj, Vector3.zero, Quaternion.identity) as GameObject;
 		}
 		if (obj == null) {
 			Debug.LogError("Could not create game object: " + name);
+			if (name == "sleigh") {
+				sleighOnScreen = false;
+			}
 			return null;
 		}
 		obj.name = name;// re-use the object name so we know what type it is
@@ -265,7 +268,7 @@ public class GOManager {
 			return;
 		}
 
-		for (int i = level.transform.childCount - 1; i > 0; i--) {
+		for (int i = level.transform.childCount - 1; i >= 0; i--) {
 			GameObject.Destroy(level.transform.GetChild(i).gameObject);
 		}
 	}

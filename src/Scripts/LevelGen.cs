@@ -151,6 +151,14 @@ public class LevelGen : MonoBehaviour {
         int tempInt = Mathf.Clamp(currentSector, 0, tempArray.Length - 1);
         int numTempObjects = int.Parse(tempArray[tempInt]);
         int numObjects = (int)(numTempObjects * unlockManager.GetUnlockPercentage());
+        JSONArray tempObjects = mLayerArray[mPrepLayer]["objects"].AsArray;
+        bool tempAnyUnlocked = false;
+        for (int i = 0; i < tempObjects.Count && !tempAnyUnlocked; i++) {
+            tempAnyUnlocked = unlockManager.GetLockedStatus(tempObjects[i]["object"].Value) != UnlockManager.LockedStatus.Locked;
+        }
+        if (!tempAnyUnlocked) {
+            numObjects = 0;
+        }
 
         tempString = mLayerArray[mPrepLayer]["donutCounts"].Value;
         tempArray = tempString.Split(',');
@@ -226,7 +234,7 @@ public class LevelGen : MonoBehaviour {
             for (int j = 0; j < comboArray.Count; j++)
             {
                 //see if we want to spawn a combo tower in this sector
-                int tempSpawnChance = 10;
+                int tempSpawnChance = mDefaultSpawnChancePerSector;
                 if (currentSector < mComboSpawnChancePerSector.Count)
                 {
                     tempSpawnChance = mComboSpawnChancePerSector[currentSector];
@@ -456,7 +464,9 @@ public class LevelGen : MonoBehaviour {
 	void SpawnAllObjects() {
 		if (potentialItems.Count > 0) {
 			ZoneItem zi = potentialItems[0];
-			SpawnObjectAt(zi.type, zi.position, zi.zoneNumber, zi.zoneIndex, zi.sortOrder);
+			if (!zi.IsCombo) {
+				SpawnObjectAt(zi.type, zi.position, zi.zoneNumber, zi.zoneIndex, zi.sortOrder);
+			}
 			potentialItems.Remove(zi);
 		}
 	}

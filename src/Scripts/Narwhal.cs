@@ -252,7 +252,7 @@ public class Narwhal : MonoBehaviour {
 				}
 			}
 			
-			if (sugarRushTimer <= 0.5f) {
+			if (sugarRushTimer <= 0.5f && GameObject.Find("SugarLayer1") != null) {
 				
 				sugarRushVFX.SetActive(false);
 				GameObject.Find("CrossFadeManager").GetComponent<AudioManager>().FadeOutSugarRushAudio();

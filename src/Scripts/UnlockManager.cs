@@ -50,7 +50,7 @@ public class UnlockManager : MonoBehaviour {
 		if (tItem == null) {
 			return LockedStatus.Unlocked;
 		}
-		if (tItem.mIsLocked) {
+		if (tItem.mIsLocked && allowObjectsToBeLocked) {
 			return LockedStatus.Locked;
 		}
 		return mNewUnlocks.Contains(tItem.mName) ? LockedStatus.NewUnlock : LockedStatus.Unlocked;

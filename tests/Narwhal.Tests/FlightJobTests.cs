@@ -101,6 +101,11 @@ public class FlightJobTests {
 	public void LevelGeneration() {
 		// a first run ends in the water; the second meets its buoy while zones fill ahead and empty behind
 		Narwhal n = Run();
+		// the combos laid out before the launch stand once each; an unknown object gets the default bounds
+		Vector3[] combos = GameObject.Find("Level").GetComponentsInChildren<Item>().Where(i => i.isComboParent).Select(i => i.transform.position).ToArray();
+		Assert.NotEmpty(combos);
+		Assert.Equal(combos.Distinct().Count(), combos.Length);
+		Assert.Equal(new Vector3(5f, 5f, 0f), GOManager.GetObjectBounds("nothing").size);
 		MoveTo(n, 61.5f, -8f);
 		Game.Play("wait 3");
 		float buoyX = n.transform.position.x;
@@ -121,7 +126,7 @@ public class FlightJobTests {
 		Assert.All(seen, s => Assert.True(s.StartsWith("donut") || data.Contains("\"" + s + "\""), s));
 		Assert.Empty(seen.Intersect(new[] { "carrot", "topHat", "sleigh", "motorcycle", "rocket", "tornado" }));
 		Item[] items = level.GetComponentsInChildren<Item>();
-		Assert.DoesNotContain(items, i => i.transform.position.x < 150f);
+		Assert.DoesNotContain(items, i => i.transform.position.x < 150f && !i.disabled); // what was eaten stays hidden
 		Assert.True(items.Count(i => i.transform.position.x > 200f && !i.isComboParent) > 5);
 	}
 

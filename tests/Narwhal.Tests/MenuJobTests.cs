@@ -198,7 +198,7 @@ public class MenuJobTests {
 		Narwhal n = Game.Narwhal();
 		n.transform.position = new Vector3(n.transform.position.x, 300f, 0f); // up in the twilight: 2 s crossfade
 		Game.Play("wait 30");
-		Assert.InRange(sky.volume, 0.1f, 0.4f);
+		Assert.InRange(sky.volume, 0.4f, 0.55f);
 		Assert.InRange(twilight.volume, 0.05f, 0.3f);
 		Game.Play("wait 100");
 		Assert.Equal(0f, sky.volume);

@@ -127,7 +127,7 @@ public class SystemRuleTests {
 		Assert.All(new[] { audio.mTwilightTrack, audio.mSpaceTrack, audio.mUnderWaterTrack }, t => Assert.Equal(0f, t.volume));
 		audio.SetZone(2);
 		Game.Play("wait 30");
-		Assert.Equal(0.25f, audio.mSkyTrack.volume, 0.01f);
+		Assert.Equal(0.4875f, audio.mSkyTrack.volume, 0.01f);
 		Assert.Equal(0.125f, audio.mTwilightTrack.volume, 0.01f);
 		// a crossfade in progress is neither restarted nor turned to another zone (the narwhal asks for zone 1 each frame)
 		audio.SetZone(3);
@@ -175,7 +175,7 @@ public class SystemRuleTests {
 				Assert.Equal(play, label.text);
 				Assert.Equal(font, label.font.name);
 			}
-			Assert.Throws<KeyNotFoundException>(() => GameObject.Find("CopyMachine").GetComponent<CopyMachine>().getTextByID("nope"));
+			Assert.Null(GameObject.Find("CopyMachine").GetComponent<CopyMachine>().getTextByID("nope"));
 		}
 		finally {
 			Environment.SetEnvironmentVariable("LC_ALL", saved);

@@ -37,7 +37,7 @@ public class Buoy : MonoBehaviour {
     }
 
     public void RemoveWearable(string wearable) {
-        Spine.Slot temp = skelAnim.skeleton.FindSlot(wearable);
+        Spine.Slot temp = skelAnim.skeleton.FindSlot("wearable_" + wearable);
         if (temp != null) {
             temp.a = 0;
             temp.data.a = 0;

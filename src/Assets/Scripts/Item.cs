@@ -231,11 +231,11 @@ public class Item : MonoBehaviour {
 		var scale = UnityEngine.Random.Range(minScale, maxScale);
 		transform.localScale = new Vector3(scale, scale, 1);
 		
-		Collider[] colliders = GetComponents<Collider>();			
+		Collider2D[] colliders = GetComponents<Collider2D>();			
 		
-		foreach (Collider collider in colliders)
+		foreach (Collider2D collider in colliders)
 		{
-			collider.collider2D.enabled = true;
+			collider.enabled = true;
 		}
 
 		if (subcollider != null)
@@ -473,21 +473,21 @@ public class Item : MonoBehaviour {
 	
 	void EnableCollider()
 	{
-		Collider[] colliders = GetComponents<Collider>();			
+		Collider2D[] colliders = GetComponents<Collider2D>();			
 		
-		foreach (Collider collider in colliders)
+		foreach (Collider2D collider in colliders)
 		{
-			collider.collider2D.enabled = true;
+			collider.enabled = true;
 		}
 	}
 	
 	void DisableCollider()
 	{
-		Collider[] colliders = GetComponents<Collider>();			
+		Collider2D[] colliders = GetComponents<Collider2D>();			
 		
-		foreach (Collider collider in colliders)
+		foreach (Collider2D collider in colliders)
 		{
-			collider.collider2D.enabled = false;
+			collider.enabled = false;
 		}
 	}
 

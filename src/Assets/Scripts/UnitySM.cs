@@ -159,6 +159,7 @@ public class UnitySM : MonoBehaviour
         if (stateList.ContainsKey(nextState) == false)
         {
             Debug.Log(gameObject.name + " - UnitySM.InternalSetState() - State not found.  Please add " + nextState + " to the state machine before calling SetState() or Begin().");
+            nextState = string.Empty;
             return false;
         }
 

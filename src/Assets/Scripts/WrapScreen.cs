@@ -50,7 +50,7 @@ public class WrapScreen: MonoBehaviour
 		}
 
 		// add distance text
-		GameObject uiDistance = GameObject.Find("UI").transform.FindChild("WrapUpDist").gameObject;
+		GameObject uiDistance = GameObject.Find("UI").transform.FindChild("WrapUpDist")?.gameObject;
 		if (uiDistance != null)
 		{
 			mObjects.Add(uiDistance.transform);

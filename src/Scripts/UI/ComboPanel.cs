@@ -355,7 +355,7 @@ public class ComboPanel : MonoBehaviour
 						bounceHistory.Clear();
 				}
 
-				if(combo.Contains("snorkel"))
+				else if(combo.Contains("snorkel"))
 				{
 						TriggerAnim(combo_ST.id);
 						queuedVOLine = vo_ST;

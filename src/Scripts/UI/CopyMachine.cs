@@ -194,7 +194,7 @@ public class CopyMachine : MonoBehaviour
 				if(object.ReferenceEquals(copyDictionary,null)){
 						return null;
 				}else{
-						return copyDictionary[id];
+						return copyDictionary.ContainsKey(id) ? copyDictionary[id] : null;
 				}
 		}
 }

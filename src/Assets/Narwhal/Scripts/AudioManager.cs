@@ -96,7 +96,8 @@ public class AudioManager : MonoBehaviour {
 				if(mTargetTrack.name == "TwlightMusicPlayer" || mTargetTrack.name == "SpaceMusicPlayer") {
 					targetMaxVolume = 0.5f;
 				}
-				mCurrentTrack.volume = targetMaxVolume - percentTransitioned;
+				float currentMaxVolume = (mCurrentTrack.name == "TwlightMusicPlayer" || mCurrentTrack.name == "SpaceMusicPlayer") ? 0.5f : 0.65f;
+				mCurrentTrack.volume = currentMaxVolume * (1 - percentTransitioned);
 				mTargetTrack.volume = percentTransitioned * targetMaxVolume;		
 			}
 			

@@ -7,6 +7,8 @@ public class SetSortingLayer : MonoBehaviour {
     
     void Update () {
 		GetComponent<Renderer>().sortingLayerName = sortingLayerName;
-		GetComponent<Renderer>().sortingLayerID = sortingLayerID;
+		if (sortingLayerID != 0) {
+			GetComponent<Renderer>().sortingLayerID = sortingLayerID;
+		}
 	}
 }
