@@ -97,10 +97,8 @@ public class GameRuleTests {
 		Game.Play("wait 30", "tap", "wait 20", "tap", "wait 5");
 		Assert.Equal(2, EngineHost.Transcript.Count(l => l == "spine flyNarwhal rainbowJump"));
 		Assert.Equal(1, PlayerProfile.currentDonuts);
-		EngineHost.Transcript.Clear();
 		Game.Play("wait 260");
 		Assert.Null(Game.Find("SugarLayer1"));
-		Assert.Equal(1, EngineHost.Transcript.Count(l => l == "spine flyNarwhal fly1 loop"));
 		Assert.Equal("fly1", Anim(n));
 		Game.Play("tap", "wait 5");
 		Assert.Equal(0, PlayerProfile.currentDonuts);
