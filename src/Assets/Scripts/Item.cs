@@ -231,12 +231,7 @@ public class Item : MonoBehaviour {
 		var scale = UnityEngine.Random.Range(minScale, maxScale);
 		transform.localScale = new Vector3(scale, scale, 1);
 		
-		Collider2D[] colliders = GetComponents<Collider2D>();			
-		
-		foreach (Collider2D collider in colliders)
-		{
-			collider.enabled = true;
-		}
+		EnableCollider();
 
 		if (subcollider != null)
 		{
