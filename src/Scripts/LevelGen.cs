@@ -498,7 +498,7 @@ public class LevelGen : MonoBehaviour {
             Debug.Log(float.Parse(tempArray[tempInt]).ToString());
         }
         float weight = float.Parse(tempArray[tempInt]);
-        if (unlockManager.GetLockedStatus((string)objectArray[objIndex]["object"]) == UnlockManager.LockedStatus.NewUnlock)
+        if (unlockManager.GetLockedStatus(objectArray[objIndex]["object"]) == UnlockManager.LockedStatus.NewUnlock)
         {
             weight += mNewlyUnlockedWeightIncrease;
         }
@@ -559,7 +559,7 @@ public class LevelGen : MonoBehaviour {
     }
 
     int GetLayerAsInt(JSONNode layer) {
-        string temp = (string)layer["name"];
+        string temp = layer["name"];
         switch (temp) {
             case "Ocean":
                 return 0;

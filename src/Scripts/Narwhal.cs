@@ -992,7 +992,8 @@ public class Narwhal : MonoBehaviour {
 		
 		UnlockManager tUnlockManager = GameObject.Find("UnlockManager").GetComponent<UnlockManager>();
 		skelAnim.gameObject.GetComponent<MeshRenderer>().enabled = false;
-		tUnlockManager.FinalClamCount = (mClamsToCount = (int)PlayerProfile.currentDistance / 100 + 1) + tUnlockManager.GetCurrentUserCurrencyValue();
+		mClamsToCount = (int)PlayerProfile.currentDistance / 100 + 1;
+		tUnlockManager.FinalClamCount = mClamsToCount + tUnlockManager.GetCurrentUserCurrencyValue();
 		tUnlockManager.FinalHighScore = PlayerProfile.currentDistance;
 		
 		GameObject tUI = GameObject.Find("UI");
@@ -1154,7 +1155,7 @@ public class Narwhal : MonoBehaviour {
 	}
 
 	public void SetNewHighScore() {
-		GameObject.Find("BestDistanceRoot").transform.FindChild("BestDist").gameObject.GetComponent<UnityEngine.UI.Text>().text = ((float)mHighScore).ToString("n0") + "m";
+		GameObject.Find("BestDistanceRoot").transform.FindChild("BestDist").gameObject.GetComponent<UnityEngine.UI.Text>().text = mHighScore.ToString("n0") + "m";
 	}
 
 	void UpdateClamCountUp() {

@@ -26,12 +26,8 @@ public class WrapScreen: MonoBehaviour
 
 		if (fontSize != 0)
 		{
-			var size = (int)fontSize * copy.fontSizeMultiplier;
-			var s = (int)size;
-			distanceText.GetComponent<Text>().fontSize = s;
+			distanceText.GetComponent<Text>().fontSize = (int)(fontSize * copy.fontSizeMultiplier);
 		}
-
-		float w = distanceText.GetComponent<RectTransform>().sizeDelta.x;
 
 		for (int i = 0; i < transform.childCount; i++)
 		{

@@ -545,9 +545,7 @@ public class ComboTextController{
 
 				// load custom font size ratio
 				if(!fontSizeSet && currFontSize != 0){
-						float newFontSize = currFontSize * copyMachine.fontSizeMultiplier;
-						int newIntFontSize = (int)newFontSize;
-						textField.fontSize = newIntFontSize;
+						textField.fontSize = (int)(currFontSize * copyMachine.fontSizeMultiplier);
 						fontSizeSet = true;
 				}
 		}

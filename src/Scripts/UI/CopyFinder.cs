@@ -30,9 +30,7 @@ public class CopyFinder : MonoBehaviour
 						int currFontSize = textField.fontSize;
 
 						if(!fontSizeSet && currFontSize != 0){
-								float newFontSize = currFontSize * copyMachine.fontSizeMultiplier;
-								int newIntFontSize = (int)newFontSize;
-								textField.fontSize = newIntFontSize;
+								textField.fontSize = (int)(currFontSize * copyMachine.fontSizeMultiplier);
 								fontSizeSet = true;
 						}
 				}
@@ -55,9 +53,7 @@ public class CopyFinder : MonoBehaviour
 				int currFontSize = textField.fontSize;
 		
 				if(!fontSizeSet && currFontSize != 0){
-						float newFontSize = currFontSize * copyMachine.fontSizeMultiplier;
-						int newIntFontSize = (int)newFontSize;
-						textField.fontSize = newIntFontSize;
+						textField.fontSize = (int)(currFontSize * copyMachine.fontSizeMultiplier);
 						fontSizeSet = true;
 				}
 		}

@@ -6,12 +6,12 @@ public class NewRecordScaler : MonoBehaviour
 
     void Start ()
     {
-        Text test1 = (Text)gameObject.GetComponent<Text> ();
-        test1.fontSize = 40;
+        Text recordText = gameObject.GetComponent<Text> ();
+        recordText.fontSize = 40;
 
         switch(Application.systemLanguage){
         case SystemLanguage.Russian:
-            test1.fontSize = 40;
+            recordText.fontSize = 40;
             break;
         }
     }
