@@ -71,7 +71,6 @@ public class GOManager {
 			return;
 		}
 
-		GameObject level = GameObject.Find("Level");
 		GameObject buoyContainer = new GameObject("Buoys");
 
 		for (int i = 0; i < 6; i++) {

@@ -103,7 +103,6 @@ public class LevelGen : MonoBehaviour {
 
     void CheckForZoneChange(float xPos)
     {
-        float begin = Time.deltaTime;
         if (mPrepZoneItems)
         {
             PrepZoneItems(currentZone);
@@ -132,8 +131,6 @@ public class LevelGen : MonoBehaviour {
             //determine the sector of each zone
             currentSector = currentZone / zonesPerSector;
         }
-
-        float end = Time.deltaTime - begin;
     }
 
     void PrepZoneItems(int zoneIndex) {
@@ -215,16 +212,6 @@ public class LevelGen : MonoBehaviour {
     void SetUpCombos(int zoneIndex, JSONArray layerArray)
     {
         int sortWeight = 0;
-        //count total rocks we need in this layer
-        for (int i = 0; i < layerArray.Count; i++)
-        {
-            string tempString = layerArray[i]["objCounts"].Value;
-            string[] tempArray = tempString.Split(',');
-            int tempInt = Mathf.Clamp(currentSector, 0, tempArray.Length - 1);
-            int numObjects = int.Parse(tempArray[tempInt]);
-            UnlockManager unlockManager = GameObject.Find("UnlockManager").GetComponent<UnlockManager>();
-
-        }
         mAllCombos = new Queue<string>();
         mAllCombosLayers = new Queue<int>();
 
@@ -245,8 +232,7 @@ public class LevelGen : MonoBehaviour {
                 }
 
                 string combo = comboArray[j]["combo"].Value;
-                int tempIndex = i;
-                SetUpObject(combo, zoneIndex, mTargetZone, layerArray[tempIndex], sortWeight++);
+                SetUpObject(combo, zoneIndex, mTargetZone, layerArray[i], sortWeight++);
             }
         }
     }
@@ -260,7 +246,6 @@ public class LevelGen : MonoBehaviour {
         if (prefabObj == null) {
             return;
         }
-        Item item = prefabObj.GetComponent<Item>();
 
         float zoneWidthOffset = zoneNum * zoneWidth;
         Bounds bounds = GOManager.GetObjectBounds(itemName);
@@ -367,8 +352,6 @@ public class LevelGen : MonoBehaviour {
             return null;
         }
 
-        float zoneWidthOffset = zoneNum * zoneWidth;
-
         GameObject obj = GOManager.GetObj(itemName);
         if (obj == null) {
             return null;
@@ -403,16 +386,13 @@ public class LevelGen : MonoBehaviour {
         int zone = mTargetZone + 1;
         List<PlayerProfile.BuoyData> tempBuoys = PlayerProfile.GetBuoysWithin(zone * zoneWidth - zoneWidth,
             zone * zoneWidth);
-        string dev = "Placing Buoy's for Zone " + zone + "\n";
         foreach (PlayerProfile.BuoyData b in tempBuoys) {
-            dev += b.ToString() + "\n";
             InstantiateBuoy (b);
         }
     }
 
     public GameObject InstantiateBuoy (PlayerProfile.BuoyData buoyData, bool isFallen = false) {
-        GameObject buoy = null;
-        buoy = GOManager.GetReusableObj("Buoy");
+        GameObject buoy = GOManager.GetReusableObj("Buoy");
 
         if (buoy == null) {
             return null;
@@ -519,8 +499,7 @@ public class LevelGen : MonoBehaviour {
     string GetRandomObject(JSONNode layerData)
     {
         JSONArray objects = layerData["objects"].AsArray;
-        float sumOfWeights = 0;
-        sumOfWeights = layerData["sumOfWeights"].AsFloat;
+        float sumOfWeights = layerData["sumOfWeights"].AsFloat;
 
         //get a random weight within our sum
         float randomWeight = Random.Range(0, sumOfWeights);
@@ -578,7 +557,6 @@ public class LevelGen : MonoBehaviour {
         }
     }
 
-    static Dictionary<string, int> am;
     bool OverlapCheck(int zone, ZoneItem newItem, int layer) {
         if (mOverlapCheckItems.ContainsKey(layer) && mOverlapCheckItems[layer].ContainsKey(zone)) {
             for (int i = 0; i < mOverlapCheckItems[layer][zone].Count; i++) {

@@ -801,7 +801,6 @@ public class Narwhal : MonoBehaviour {
 		skelAnim.state.Complete += AnimCompleteCallback;
 		skelAnim.state.Event += OnSpineAnimEvent;
 		HideWearables();
-		var tUnityUIObject = GameObject.Find("UI");
 	}
 	
 	bool LaunchToFly() { return animComplete; }

@@ -14,10 +14,6 @@ public static class PlayerProfile {
 			mTongue = tongue;
 			mShoes = shoes;
 		}
-
-		public override string ToString() {
-			return "Buoy at " + xPos + " wearing " + wearables;
-		}
 	}
 
 	public static int currentDonuts;

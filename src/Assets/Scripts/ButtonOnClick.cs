@@ -17,7 +17,7 @@ public class ButtonOnClick : MonoBehaviour {
 		
 		GameObject go = GameObject.Find(target);
 		if (go != null)  {
-			GameObject.Find(target).SendMessage(message, param, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage(message, param, SendMessageOptions.DontRequireReceiver);
 		}
 		else{
 			Debug.Log("Trying to Find On CLick for Null Target " + target);

@@ -432,7 +432,6 @@ public class ComboPanel : MonoBehaviour
 				comboRight = middle + (totalWidth/2);
 
 				float runningX = comboLeft;
-				float shrinkRate = 0.15f;
 
 				for(int i=0;i<currComboList.Count;i++){
 

@@ -17,9 +17,6 @@ public class SandDollar : MonoBehaviour {
         }
 
         Vector3 endPosition = Camera.main.ScreenToWorldPoint (GameObject.Find ("UI").transform.FindChild ("WrapScreen").FindChild ("Currency Clam").transform.position);
-        float horizToggle = 0f;
-        if (mLerpCounter < 3f)
-            horizToggle = 1f;
         endPosition = new Vector3 (endPosition.x, endPosition.y);
 
         // first Path
