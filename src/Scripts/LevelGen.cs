@@ -366,7 +366,7 @@ public class LevelGen : MonoBehaviour {
        
 
         if (col != null) {
-            AddActiveColliers(zoneNum, col);
+            AddActiveColliders(zoneNum, col);
         }
 
         return obj;
@@ -374,7 +374,7 @@ public class LevelGen : MonoBehaviour {
 
     Dictionary<int, List<Collider2D>> mActiveColliders = new Dictionary<int, List<Collider2D>>();
 
-    void AddActiveColliers(int zone, Collider2D collider) {
+    void AddActiveColliders(int zone, Collider2D collider) {
         if (!mActiveColliders.ContainsKey(zone)) {
             mActiveColliders.Add(zone, new List<Collider2D>());
         }

@@ -57,7 +57,7 @@ public class Narwhal : MonoBehaviour {
 	public float mSugarRushBlinkTreshhold = 2.0f;
 	public float mSugarRushBlinkMax = 0.15f;
 	public float mSugarRushBlinkMin = 0.05f;
-	private float mTrialTimerDuration = 0.25f;
+	private float mTrailTimerDuration = 0.25f;
 
 	public GameObject sugarRushVFX;
 	public GameObject sugarRushRainbow;
@@ -220,7 +220,7 @@ public class Narwhal : MonoBehaviour {
 
 		CheckCurrentSkyLayer();
 		if (sugarRushTimer > 0.5f) {
-			UpdateSugarRushBackroundGround();
+			UpdateSugarRushBackground();
 		}
 		if (transform.position.y < 0f) {
 			UpdateLightBackground();
@@ -285,7 +285,7 @@ public class Narwhal : MonoBehaviour {
 	float mSugarRushBlinkTimer = 0f;
 	bool mSugarRushBlinkState = false;
 	
-	void UpdateSugarRushBackroundGround() {
+	void UpdateSugarRushBackground() {
 		// enable the donut playground layers
 		for (int i = 1; i < 5; ++i) {
 			for (int j = 1; j < 3; ++j) {
@@ -1002,7 +1002,7 @@ public class Narwhal : MonoBehaviour {
 		
 		GameObject.Find("CrossFadeManager").GetComponent<AudioManager>().EndGame();
 
-		var tHUDScript = GameObject.Find("Level").GetComponent<LevelGen>();
+		var tLevelScript = GameObject.Find("Level").GetComponent<LevelGen>();
 
 		tUI.GetComponent<Framework>().SetState("WrapUp");
 		GameCamera.followMode = GameCamera.FollowMode.WrapUp;
@@ -1065,8 +1065,8 @@ public class Narwhal : MonoBehaviour {
 
 		PlayerProfile.BuoyData newBuoyData = PlayerProfile.CreateBuoy(transform.position.x, gatheredWearables, tongueVisible, shoesVisible);
 
-		GameObject newBuoy = tHUDScript.InstantiateBuoy(newBuoyData);
-		tHUDScript.ClearItems();
+		GameObject newBuoy = tLevelScript.InstantiateBuoy(newBuoyData);
+		tLevelScript.ClearItems();
 
 		float highScore = 0;
 		if (TutorialManager.StoreTutorialSafe()) {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CenterSkyObj : MonoBehaviour {
     public bool mIsOcean;
-    private float mOffest;
+    private float mOffset;
     GameObject mCamera;
 
 	// Use this for initialization
@@ -16,7 +16,7 @@ public class CenterSkyObj : MonoBehaviour {
             float xPos = SkyObj.centerTgt.position.x;
 
             if (mIsOcean) {
-                if (mOffest == 0) {
+                if (mOffset == 0) {
                     float minX = 0;
                     float maxX = 0;
                     float width = 0;
@@ -40,9 +40,9 @@ public class CenterSkyObj : MonoBehaviour {
                         }
                     }
                    
-                    mOffest = (maxX - minX + width) / 2;
+                    mOffset = (maxX - minX + width) / 2;
                 }
-                xPos -= mOffest;
+                xPos -= mOffset;
             } 
             transform.position = new Vector3(xPos, transform.position.y);
         }

@@ -9,11 +9,11 @@ public class Lightning : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		skeleton = GetComponent<SkeletonAnimation>();
-		skeleton.state.Complete += onStart;
+		skeleton.state.Complete += AnimCompleteCallback;
 		thunderSFX = GameObject.Find("ThunderSFX").GetComponent<ThunderSFX>();
 	}
 
-	void onStart (Spine.AnimationState animState, int trackIndex, int loopCount)
+	void AnimCompleteCallback (Spine.AnimationState animState, int trackIndex, int loopCount)
 	{
 		thunderSFX.PlayThunder();
 	}

@@ -64,7 +64,7 @@ public class TutorialManager : MonoBehaviour {
         sTutorialDismissed = false;
     }
 
-    static Narwhal sNarwal = null;
+    static Narwhal sNarwhal = null;
 
     public static bool StoreTutorialSafe() {
         return sCompletedTutorials.Contains("StoreBadgeEvent");
@@ -83,27 +83,27 @@ public class TutorialManager : MonoBehaviour {
             return;
         }
 
-        if (sNarwal == null) {
-            sNarwal = Camera.main.GetComponent<GameCamera>().narwhal;
+        if (sNarwhal == null) {
+            sNarwhal = Camera.main.GetComponent<GameCamera>().narwhal;
             return;
         }
 
         switch (sCurrentTutorialStep) {
             case TutorialStep.None:
-                if (sNarwal.GetAltitude >= 30) {
+                if (sNarwhal.GetAltitude >= 30) {
                     DonutEventHandler();
                     sCurrentTutorialStep = TutorialStep.Complete;
                 }
                 break;
             case TutorialStep.DonutCollected:
-                if (mCurrentAltitude > sNarwal.GetAltitude) {
+                if (mCurrentAltitude > sNarwhal.GetAltitude) {
                     AltitudeLostEventHandler();
                     sCurrentTutorialStep = TutorialStep.AltitudeLost;
                 }
-                mCurrentAltitude = sNarwal.GetAltitude;
+                mCurrentAltitude = sNarwhal.GetAltitude;
                 break;
             case TutorialStep.AltitudeLost:
-                if (sNarwal.GetAltitude < 54) {
+                if (sNarwhal.GetAltitude < 54) {
                 }
                 break;
         }
@@ -225,7 +225,7 @@ public class TutorialManager : MonoBehaviour {
 
             mTutorialFourRefernce.SetActive(false);
 
-            sNarwal.mJumpingLocked = Time.time + 0.125f;
+            sNarwhal.mJumpingLocked = Time.time + 0.125f;
 
             mCurrentEventDelegate = null;
 
@@ -308,7 +308,7 @@ public class TutorialManager : MonoBehaviour {
             return;
 
         GameObject.Find("HUD(Clone)").transform.FindChild("DonutBG").Find("DonutIcon_motion").gameObject.SetActive(false);
-        sNarwal.mJumpingLocked = int.MaxValue;
+        sNarwhal.mJumpingLocked = int.MaxValue;
         GameObject.Find("HUD(Clone)").GetComponent<Animator>().enabled = false;
 
         TutorialManager tutMgr = GameObject.Find("TutorialManager").GetComponent<TutorialManager>();
@@ -325,7 +325,7 @@ public class TutorialManager : MonoBehaviour {
         if (sTutorialDismissed) {
             sTutorialDismissed = false;
             mTutorialTwoReference.SetActive(false);
-            sNarwal.mJumpingLocked = 0.0f;
+            sNarwhal.mJumpingLocked = 0.0f;
             mTutorialThreeReference.SetActive(true);
             mTutorialFinger.SetActive(true);
             Transform hudRoot = GameObject.Find("HUD(Clone)").transform;
@@ -333,7 +333,7 @@ public class TutorialManager : MonoBehaviour {
             hudRoot.FindChild("TutorialBackground").gameObject.SetActive(true);
             hudRoot.FindChild("TutorialButton").gameObject.SetActive(true);
             mCurrentEventDelegate = FinishDonutCollectUpdateDelegate;
-            sNarwal.mJumpingLocked = Time.time + 0.125f;
+            sNarwhal.mJumpingLocked = Time.time + 0.125f;
 
             GameObject.Find("CrossFadeManager").GetComponent<AudioManager>().PlayUISound();
         }

@@ -68,8 +68,8 @@ public class AudioManager : MonoBehaviour {
 		mTitleTrack.mute = mMusicMuteStatus;
 		
 		// SFX
-		GameObject h = GameObject.Find("SFXPlayer");
-		h.audio.mute = mSFXMuteStatus;
+		GameObject sfxObject = GameObject.Find("SFXPlayer");
+		sfxObject.audio.mute = mSFXMuteStatus;
 	}
 	
 	public void SetMusicMuteStatus(bool status) {
@@ -234,17 +234,17 @@ public class AudioManager : MonoBehaviour {
 	}
 	
 	public void PlayUISound() {
-		GameObject h = GameObject.Find("SFXPlayer");
-		h.audio.PlayOneShot(mUIAudio);
+		GameObject sfxObject = GameObject.Find("SFXPlayer");
+		sfxObject.audio.PlayOneShot(mUIAudio);
 	}
 	public void PlayPlaySound() {
-		GameObject h = GameObject.Find("SFXPlayer");
-		h.audio.PlayOneShot(mPlayAudio);
+		GameObject sfxObject = GameObject.Find("SFXPlayer");
+		sfxObject.audio.PlayOneShot(mPlayAudio);
 	}
 	
 	public void PlayNarwhalSound() {
-		GameObject h = GameObject.Find("SFXPlayer");
-		h.audio.PlayOneShot(mBounceAudioArray[Random.Range(0, mBounceAudioArray.Length)]);
+		GameObject sfxObject = GameObject.Find("SFXPlayer");
+		sfxObject.audio.PlayOneShot(mBounceAudioArray[Random.Range(0, mBounceAudioArray.Length)]);
 	}
 	
 	public void PlayAudio(string trackName) {
@@ -311,7 +311,7 @@ public class AudioManager : MonoBehaviour {
 			
 		}
 		
-		GameObject h = GameObject.Find("SFXPlayer");
-		h.audio.PlayOneShot(resource);
+		GameObject sfxObject = GameObject.Find("SFXPlayer");
+		sfxObject.audio.PlayOneShot(resource);
 	}
 }
