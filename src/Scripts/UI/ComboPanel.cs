@@ -183,10 +183,10 @@ public class ComboPanel : MonoBehaviour
 				comboDataList.Add(combo_ST);
 
 				bounceHistory = new List<string>();
-				text0 = new ComboTextController(text0GameObj.gameObject,copyMachine);
-				text1 = new ComboTextController(text1GameObj.gameObject,copyMachine);
-				text2 = new ComboTextController(text2GameObj.gameObject,copyMachine);
-				text3 = new ComboTextController(text3GameObj.gameObject,copyMachine);
+				text0 = new ComboTextController(text0GameObj,copyMachine);
+				text1 = new ComboTextController(text1GameObj,copyMachine);
+				text2 = new ComboTextController(text2GameObj,copyMachine);
+				text3 = new ComboTextController(text3GameObj,copyMachine);
 
 				comboList = new List<ComboTextController>();
 				comboList.Add(text0);

@@ -15,7 +15,7 @@ public class Copy
 
 public class CopyMachine : MonoBehaviour
 {
-		SimpleJSON.JSONNode copyData;
+		JSONNode copyData;
 		Dictionary<string,Copy> copyDictionary;
 
 		public Font gameFont;

@@ -70,7 +70,7 @@ public class DonutCounter : MonoBehaviour
 
 			if(mTimerState)
 			{
-				textObj.color = new Color(1f,0f,0f);; // red
+				textObj.color = new Color(1f,0f,0f); // red
 				GameObject.Find("HUD(Clone)").GetComponent<Animator>().enabled = false;
 				
 				textObj.gameObject.transform.localScale = new Vector3(3.5f,3.5f,0f);
