@@ -92,13 +92,8 @@ public class AudioManager : MonoBehaviour {
 		
 			if (Time.time < mTransitionEnd) {
 				float percentTransitioned = (Time.time - mTransitionStart) / mFadeDuration;
-				float targetMaxVolume = 0.65f;
-				if(mTargetTrack.name == "TwlightMusicPlayer" || mTargetTrack.name == "SpaceMusicPlayer") {
-					targetMaxVolume = 0.5f;
-				}
-				float currentMaxVolume = (mCurrentTrack.name == "TwlightMusicPlayer" || mCurrentTrack.name == "SpaceMusicPlayer") ? 0.5f : 0.65f;
-				mCurrentTrack.volume = currentMaxVolume * (1 - percentTransitioned);
-				mTargetTrack.volume = percentTransitioned * targetMaxVolume;		
+				mCurrentTrack.volume = MaxVolume(mCurrentTrack) * (1 - percentTransitioned);
+				mTargetTrack.volume = percentTransitioned * MaxVolume(mTargetTrack);		
 			}
 			
 			if (Time.time > mTransitionEnd) {
@@ -107,6 +102,11 @@ public class AudioManager : MonoBehaviour {
 				QuietAllButCurrent();
 			}
 		}
+	}
+	
+	// the twilight and space tracks play quieter than the others
+	float MaxVolume(AudioSource track) {
+		return (track.name == "TwlightMusicPlayer" || track.name == "SpaceMusicPlayer") ? 0.5f : 0.65f;
 	}
 	
 	public void ForceSugarRushAudio() {
